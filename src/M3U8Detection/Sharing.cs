@@ -10,6 +10,7 @@ using System.Data;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
+using Initialization;
  
 namespace M3U8Detection
 {

@@ -117,19 +117,19 @@ namespace VlcPlayer
                 // Each delegate is kept in a field so the garbage collector cannot reclaim it
                 // while the engine still holds the function pointer made from it.
                 VLCP = new Event(Vlc_MediaPlayerPlaying);
-                bindingPlayEvent(VLCP, VlcDllClass.EventID.libvlc_MediaPlayerPlaying);
+                bindingPlayEvent(VLCP, VlcConstClose.MediaPlayerPlaying);
 
                 Stopped = new Event(Vlc_MediaPlayerStopped);
-                bindingPlayEvent(Stopped, VlcDllClass.EventID.libvlc_MediaPlayerStopped);
+                bindingPlayEvent(Stopped, VlcConstClose.MediaPlayerStopped);
 
                 Error = new Event(Vlc_MediaPlayerEncounteredError);
-                bindingPlayEvent(Error, VlcDllClass.EventID.libvlc_MediaPlayerEncounteredError);
+                bindingPlayEvent(Error, VlcConstClose.MediaPlayerEncounteredError);
 
                 TimeChanged = new Event(Vlc_MediaPlayerTimeChanged);
-                bindingPlayEvent(TimeChanged, VlcDllClass.EventID.libvlc_MediaPlayerTimeChanged);
+                bindingPlayEvent(TimeChanged, VlcConstClose.MediaPlayerTimeChanged);
 
                 Paused = new Event(Vlc_MediaPlayerPaused);
-                bindingPlayEvent(Paused, VlcDllClass.EventID.libvlc_MediaPlayerPaused);
+                bindingPlayEvent(Paused, VlcConstClose.MediaPlayerPaused);
 
                 isAxVlcNew = true;
             }
@@ -167,7 +167,7 @@ namespace VlcPlayer
         /// Holds libvlc event IDs as states, plus -1, which means a URL was opened but no Playing
         /// event has arrived yet; it starts as Stopped.
         /// </summary>
-        private int State = VlcDllClass.EventID.libvlc_MediaPlayerStopped;
+        private int State = VlcConstClose.MediaPlayerStopped;
         public int _State
         {
             get { return State; }
@@ -184,27 +184,27 @@ namespace VlcPlayer
         private void Vlc_MediaPlayerTimeChanged()
         {
             //播放状态
-            if (State == VlcDllClass.EventID.libvlc_MediaPlayerPlaying)
+            if (State == VlcConstClose.MediaPlayerPlaying)
             {
                 // Only the first time change after Playing moves the state, so TimeChanged means
                 // playback has actually advanced; later time events leave it unchanged.
-                State = VlcDllClass.EventID.libvlc_MediaPlayerTimeChanged;
+                State = VlcConstClose.MediaPlayerTimeChanged;
             }
         }
 
         private void Vlc_MediaPlayerEncounteredError()
         {
-            State = VlcDllClass.EventID.libvlc_MediaPlayerEncounteredError;
+            State = VlcConstClose.MediaPlayerEncounteredError;
         }
 
         private void Vlc_MediaPlayerStopped()
         {
-            State = VlcDllClass.EventID.libvlc_MediaPlayerStopped;
+            State = VlcConstClose.MediaPlayerStopped;
         }
 
         private void Vlc_MediaPlayerEndReached()
         {
-            State = VlcDllClass.EventID.libvlc_MediaPlayerStopped;
+            State = VlcConstClose.MediaPlayerStopped;
         }
 
         private void Vlc_MediaPlayerPlaying()
@@ -213,7 +213,7 @@ namespace VlcPlayer
             // Playing event leaves `State` at Paused.
             if (State == -1)
             {
-                State = VlcDllClass.EventID.libvlc_MediaPlayerPlaying;
+                State = VlcConstClose.MediaPlayerPlaying;
             }
         }
 
@@ -221,7 +221,7 @@ namespace VlcPlayer
         {
             try
             {
-                State = VlcDllClass.EventID.libvlc_MediaPlayerPaused;
+                State = VlcConstClose.MediaPlayerPaused;
             }
             catch { }
         }

@@ -1,3 +1,5 @@
+using System;
+using System.Data.OleDb;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -21,6 +23,37 @@ namespace M3U8Detection
             InitializeComponent();
             Sharing.List = listView;
             Sharing.readconfigure();
+            LoadSources();
+        }
+
+        /// <summary>
+        /// 读取直播源表,填充列表
+        /// </summary>
+        private void LoadSources()
+        {
+            AccessClass access = new AccessClass(Sharing.ConnectText);
+            try
+            {
+                OleDbDataReader reader = access.ReadFullTable("直播源");
+                if (reader != null)
+                {
+                    while (reader.Read())
+                    {
+                        ListViewItem item = listView.Items.Add(reader[0].ToString());
+                        item.SubItems.AddRange(new[] { reader[1].ToString(), string.Empty, string.Empty });
+                        item.ForeColor = Sharing.configure.originalColor;
+                    }
+                    reader.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Sharing.WriteBug(string.Format("发生位置:读取直播源,原因:{0}", ex.Message));
+            }
+            finally
+            {
+                access.CloseConnection();
+            }
         }
 
         #region 窗体设计

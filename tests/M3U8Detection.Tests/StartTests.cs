@@ -48,6 +48,7 @@ namespace M3U8Detection.Tests
                 Assert.Equal("Black", Sharing.configure.originalColor.Name);
                 Assert.Equal(20000, Sharing.configure.overtime);
                 Assert.True(Sharing.configure.IP);
+                Assert.Empty(Sharing.List.Items);
             }
         }
     }

@@ -305,9 +305,8 @@ namespace VlcPlayer
                 // away.
                 VlcDllClass.libvlc_media_release(libvlc_media); //销毁实例
 
-                // Success is judged only by whether the returned media handle is non-zero as an
-                // int.
-                return libvlc_media.ToInt32() > 0;
+                // Success is judged only by whether the returned media handle is non-zero.
+                return libvlc_media != IntPtr.Zero;
             }
             catch (Exception ex)
             {

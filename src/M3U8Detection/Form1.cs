@@ -83,9 +83,15 @@ namespace M3U8Detection
         {
             VlcPlayerBas player = new VlcPlayerBas(Application.StartupPath + "\\plugins");
             DocumentCompleted setState = SetState;
+            DocumentCompleted setRegion = SetRegion;
+            IPinquiry inquiry = Sharing.configure.IP ? new IPinquiry() : null;
             for (int index = 0; index < addresses.Length; index++)
             {
                 Invoke(setState, index, "检测中");
+                if (inquiry != null)
+                {
+                    Invoke(setRegion, index, inquiry.inquiry(addresses[index]));
+                }
                 player.openUrl(addresses[index]);
                 player.play();
                 string state = "超时";
@@ -119,6 +125,14 @@ namespace M3U8Detection
             }
             player.Close();
             Invoke(new MethodInvoker(() => startButton.Enabled = true));
+        }
+
+        /// <summary>
+        /// 设置行归属地
+        /// </summary>
+        private void SetRegion(int index, string Text)
+        {
+            listView.Items[index].SubItems[2].Text = Text;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 /*
- * Stand-in for kernel32's profile (INI file) calls, for running under Mono off Windows.
+ * Stand-in for the kernel32 calls the program makes, for running under Mono off Windows:
+ * GetCurrentProcess, and the profile (INI file) calls
  * GetPrivateProfileStringA / WritePrivateProfileStringA as Windows does them for an ANSI program:
  * section and key matched without regard to case, values trimmed, the default when the file,
  * section or key is missing, the copy cut to the size given; a write creates the file, the
@@ -221,4 +222,10 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
     free(lines);
     free(text);
     return f != NULL;
+}
+
+/* The current process's pseudo handle, as Windows gives it. */
+void *GetCurrentProcess(void)
+{
+    return (void *)-1;
 }

@@ -5,7 +5,7 @@
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 host=$(grep -o 'https://[^/]*' "$here/../../src/M3U8Detection/IPinquiry.cs" | head -1 | cut -d/ -f3)
-state=${IPAPI_STATE:-/tmp/ipapi}
+state=${IPAPI_STATE:-$HOME/.config/.mono/ipapi}
 mkdir -p "$state"
 if [ ! -f "$state/cert.pem" ]; then
     openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/CN=$host" -addext "subjectAltName=DNS:$host" \

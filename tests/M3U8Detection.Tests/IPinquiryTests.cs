@@ -35,10 +35,7 @@ namespace M3U8Detection.Tests
             using (Form1 form = new Form1())
             {
                 Sharing.configure.IP = true;
-                form.Show();
-                Button start = form.Controls.OfType<Button>().Single();
-                start.PerformClick();
-                Assert.True(TestData.WaitFor(() => start.Enabled, 30000));
+                Assert.True(TestData.Detect(form));
                 Assert.Equal(new[] { "本机地址", "本机地址" }, Sharing.List.Items.Cast<ListViewItem>().Select(item => item.SubItems[2].Text));
             }
         }

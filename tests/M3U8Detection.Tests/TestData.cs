@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Mono.Data.Sqlite;
@@ -69,6 +70,17 @@ namespace M3U8Detection.Tests
                 bitmap.Save(path, ImageFormat.Png);
             }
             return new Uri(path).AbsoluteUri;
+        }
+
+        /// <summary>
+        /// 显示窗体, 按下开始检测: 按钮在检测中不可用, 检测结束后恢复
+        /// </summary>
+        public static bool Detect(Form1 form)
+        {
+            form.Show();
+            Button start = form.Controls.OfType<Button>().Single();
+            start.PerformClick();
+            return !start.Enabled && WaitFor(() => start.Enabled, 30000);
         }
 
         /// <summary>

@@ -39,11 +39,7 @@ namespace M3U8Detection.Tests
                 Sharing.configure.overtime = 3000;
                 Sharing.configure.IP = false;
                 Sharing.configure.screenshot = true;
-                form.Show();
-                Button start = form.Controls.OfType<Button>().Single();
-                start.PerformClick();
-                Assert.False(start.Enabled);
-                Assert.True(TestData.WaitFor(() => start.Enabled, 30000));
+                Assert.True(TestData.Detect(form));
                 ListView.ListViewItemCollection items = Sharing.List.Items;
                 Assert.Equal(new[] { "有效", "有效", "无效", "超时" }, items.Cast<ListViewItem>().Select(item => item.SubItems[3].Text));
                 Assert.Equal(new[] { Sharing.configure.availabilityColor, Sharing.configure.availabilityColor, Sharing.configure.invalidColor, Sharing.configure.overtimeColor }, items.Cast<ListViewItem>().Select(item => item.ForeColor));

@@ -87,16 +87,16 @@ namespace Initialization
                 Encoding encodingType = Encoding.GetEncoding("gb2312");
                 try
                 {
-                    FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
-                    // Files of 3 bytes or fewer are never inspected and keep the GB2312 default.
-                    if (fs.Length > 3)
+                    using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
                     {
-                        // GetType can end in a BinaryReader using block that closes fs, so the
-                        // Close below is then a repeat call on an already closed stream.
-                        encodingType = GetType(fs);
+                        // Files of 3 bytes or fewer are never inspected and keep the GB2312 default.
+                        // The stream is closed on every path, also when GetType throws.
+                        if (fs.Length > 3)
+                        {
+                            encodingType = GetType(fs);
+                        }
+                        return encodingType;
                     }
-                    fs.Close();
-                    return encodingType;
                 }
                 catch { return Encoding.GetEncoding("gb2312"); }
             }
@@ -114,13 +114,14 @@ namespace Initialization
             Encoding encodingType = Encoding.GetEncoding("gb2312");
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-                if (fs.Length > 3)
+                using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    encodingType = GetType(fs);
+                    if (fs.Length > 3)
+                    {
+                        encodingType = GetType(fs);
+                    }
+                    return encodingType;
                 }
-                fs.Close();
-                return encodingType;
             }
             catch { return Encoding.GetEncoding("gb2312"); }
         }
@@ -204,9 +205,10 @@ namespace Initialization
                     //无BOM时，其余内容为合法UTF-8则使用UTF-8，否则使用默认编码
                     int length;
                     int.TryParse(fs.Length.ToString(), out length);
-                    // Reads what follows the 4 bytes already taken. Those 4 bytes are not part of
-                    // the UTF-8 check. A file longer than int.MaxValue leaves length at 0, so
-                    // nothing is checked and the default wins.
+                    // Rewinds and reads the whole file, the 4 bytes already taken included, so a
+                    // character that spans them is checked whole. A file longer than int.MaxValue
+                    // leaves length at 0, so nothing is checked and the default wins.
+                    fs.Seek(0, SeekOrigin.Begin);
                     bom = br.ReadBytes(length);//使用BinaryReader时若不将文件读取完又会跳过一个文件数据排查性质
                     // An ASCII-only remainder also passes, so plain ASCII files get UTF-8 here.
                     if (IsUTF8Bytes(bom))
@@ -352,16 +354,16 @@ namespace Initialization
                 if (seekIdx > -1)
                 {
                     string lastContent = string.Empty;
-                    // The section runs from its header up to the next '[' after it, or to the end
-                    // of the file. Everything in that span is dropped.
-                    int lastIdx = iniText.IndexOf("[", seekIdx + lpApplicationName.Length + 1);
+                    // The section runs from its header up to the next line that starts with '[',
+                    // or to the end of the file. Everything in that span is dropped.
+                    int lastIdx = iniText.IndexOf("\n[", seekIdx + lpApplicationName.Length + 1);
                     if (lastIdx == -1)
                     {
                         lastIdx = iniText.Length - seekIdx;
                     }
                     else
                     {
-                        lastContent = iniText.Substring(lastIdx);
+                        lastContent = iniText.Substring(lastIdx + 1);
                     }
                     string newText = iniText.Substring(0, seekIdx) + lastContent;
                     File.WriteAllText(iniFilePath, newText, Encoding.GetEncoding("gb2312"));
@@ -396,7 +398,7 @@ namespace Initialization
                 SetKeyText(lpApplicationName, lpKeyName, "QXZ5478538908543521");
                 string iniText = File.ReadAllText(iniFilePath, Encoding.GetEncoding("gb2312"));
                 int seekIdx = iniText.IndexOf("[" + lpApplicationName + "]");
-                int lastIdx = iniText.IndexOf("[", seekIdx + lpApplicationName.Length + 1);
+                int lastIdx = iniText.IndexOf("\n[", seekIdx + lpApplicationName.Length + 1);
                 // Finds the first marker in the file. The check below rejects a hit that lies
                 // outside the target section.
                 int ItemSeekIdx = iniText.IndexOf("QXZ5478538908543521", 1);
@@ -483,7 +485,7 @@ namespace Initialization
                 {
                     return keyNameList;
                 }
-                int lastIdx = iniText.IndexOf("[", firstIdx + lpApplicationName.Length + 1);
+                int lastIdx = iniText.IndexOf("\n[", firstIdx + lpApplicationName.Length + 1);
                 //可用splitText代替(string.split判断"=")
                 string splitText = string.Empty;
                 if (lastIdx == -1)
@@ -500,9 +502,9 @@ namespace Initialization
                     return keyNameList;
                 }
 
-                // Each '=' ends a lazy match within a line, so a value that contains '=' also adds
-                // its text as an extra key name.
-                Regex re = new Regex(@"(.+?)=", RegexOptions.IgnoreCase);
+                // Each line's text up to its first '=' is a key name; a '=' inside a value adds
+                // nothing.
+                Regex re = new Regex(@"^(.+?)=", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                 MatchCollection mc = re.Matches(splitText);
                 if (mc.Count < 1)
                 {

@@ -71,14 +71,15 @@ namespace M3U8Detection.Tests
         [Fact]
         public void RemoveSectionAndKey()
         {
-            IniFile ini = Write("[甲]\r\nx=1\r\ny=2\r\n[乙]\r\nz=3\r\n");
+            // 值里的 '[' 不是节的开头
+            IniFile ini = Write("[甲]\r\nu=[a\r\nx=1\r\ny=2\r\n[乙]\r\nz=3\r\nw=4\r\n");
             Assert.True(ini.DecryptIniItem("甲", "x"));
-            Assert.Equal(new[] { "y" }, ini.GetKeyNameList("甲"));
+            Assert.Equal(new[] { "u", "y" }, ini.GetKeyNameList("甲"));
             Assert.True(ini.DecryptIniItem("乙", "z"));
-            Assert.Empty(ini.GetKeyNameList("乙"));
+            Assert.Equal(new[] { "w" }, ini.GetKeyNameList("乙"));
             Assert.True(ini.DecryptlpApplication("甲"));
             Assert.False(ini.DecryptlpApplication("甲"));
-            Assert.Equal(new[] { "乙" }, ini.GetApplicationNameList());
+            Assert.Equal("[乙]\r\nw=4\r\n", File.ReadAllText(path, Encoding.GetEncoding("gb2312")));
             File.Delete(path);
             Assert.False(ini.DecryptlpApplication("乙"));
             Assert.False(ini.DecryptIniItem("乙", "z"));
@@ -102,6 +103,7 @@ namespace M3U8Detection.Tests
         [InlineData(new byte[] { 0xFF, 0xFE, 0x5B, 0x00, 0x61, 0x00 }, "utf-16")]
         [InlineData(new byte[] { 0xFE, 0xFF, 0x00, 0x5B, 0x00, 0x61 }, "utf-16BE")]
         [InlineData(new byte[] { 0x5B, 0x61, 0x5D, 0x0D, 0x0A, 0x78, 0x3D, 0xE4, 0xB8, 0xAD }, "utf-8")]
+        [InlineData(new byte[] { 0x5B, 0x61, 0x5D, 0xE4, 0xB8, 0xAD }, "utf-8")]
         [InlineData(new byte[] { 0x5B, 0x61, 0x5D }, "gb2312")]
         public void Encoding_OfFileByBom(byte[] bytes, string webName)
         {

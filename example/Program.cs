@@ -20,9 +20,8 @@ namespace example
             form.Controls.Add(box);
             form.Controls.Add(label);
             ColorPicker picker = new ColorPicker(box);
-            box.SelectedIndexChanged += delegate
+            picker.SelectColorChanged += delegate
             {
-                picker._SelectedColor = Color.FromName(box.Text);
                 label.Text = picker._getHex + "  " + picker._ColorInt;
             };
             AddButton(form, "关机", 10, ShutDownSys.Shut);

@@ -64,9 +64,9 @@ namespace colorPicker
         {
             colorPickerBox = comBox;
             colorPickerBox.DrawItem += new DrawItemEventHandler(colorPickerBox_DrawItem);
-            colorPickerBox.DropDownStyleChanged += new EventHandler(colorPickerBox_DropDownStyleChanged);
-            // The handlers are hooked before the style changes, but no subscriber can exist yet,
-            // so these constructor-time changes notify nobody.
+            colorPickerBox.SelectedIndexChanged += new EventHandler(colorPickerBox_SelectedIndexChanged);
+            // The handlers are hooked before the first item is selected, but no subscriber can
+            // exist yet, so that selection only sets SelectedColor and notifies nobody.
             colorPickerBox.DropDownStyle = ComboBoxStyle.DropDown;
             AddComponent();
         }
@@ -75,7 +75,7 @@ namespace colorPicker
         {
             colorPickerBox = comBox;
             colorPickerBox.DrawItem += new DrawItemEventHandler(colorPickerBox_DrawItem);
-            colorPickerBox.DropDownStyleChanged += new EventHandler(colorPickerBox_DropDownStyleChanged);
+            colorPickerBox.SelectedIndexChanged += new EventHandler(colorPickerBox_SelectedIndexChanged);
             colorPickerBox.DropDownStyle = ComboBoxStyle.DropDown;
             AddComponent(colorList);
         }
@@ -127,17 +127,17 @@ namespace colorPicker
             string colStr = colorPickerBox.Items[e.Index].ToString();
             // Create the brush that will draw the color box
             SolidBrush brush = new SolidBrush(Color.FromName(colStr));
-            // Each item paints its own colour here, so SelectedColor ends up holding the colour of
-            // the last item drawn.
-            SelectedColor = brush.Color;
             // Shrink the size of the color box
             region.Inflate(-1, -1);
             e.Graphics.FillRectangle(brush, region);
             e.Graphics.DrawRectangle(Pens.Black, region);
+            brush.Dispose();
         }
 
-        private void colorPickerBox_DropDownStyleChanged(object sender, EventArgs e)
+        private void colorPickerBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // SelectedColor follows the chosen item, not the items that are painted.
+            SelectedColor = Color.FromName(colorPickerBox.Text);
             if (l != null) l(this, e);
         }
 

@@ -1,8 +1,8 @@
 /*
  * Shuts down, restarts or logs off Windows through Win32 calls. Shutdown and restart first enable
  * the shutdown privilege on the current process token, then call `ExitWindowsEx`. `Shut` also
- * starts a background thread that calls `Shut` again every 21 seconds for as long as the process
- * lives. Logoff skips the privilege step.
+ * starts one background thread that asks for the shutdown again every 21 seconds for as long as
+ * the process lives. Logoff skips the privilege step.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -99,7 +99,8 @@ namespace shutDown
 
         /// <summary>
         /// Counts one-second sleeps; on the 21st, `num &gt; 20` holds, the counter resets and
-        /// `Shut` runs again. The loop never ends, so it runs until the process goes away.
+        /// the shutdown is asked for again, without another thread. The loop never ends, so it
+        /// runs until the process goes away.
         /// </summary>
         private static void overTime()
         {
@@ -111,7 +112,8 @@ namespace shutDown
                 if (num > 20)
                 {
                     num = 0;
-                    Shut();
+                    myAdjustTokenPrivileges();
+                    ExitWindowsEx(EWX_SHUTDOWN, 0xFFFF);
                 }
             }
                     

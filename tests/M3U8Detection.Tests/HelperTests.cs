@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using colorPicker;
 using shutDown;
@@ -31,20 +32,30 @@ namespace M3U8Detection.Tests
         [Fact]
         public void ColorPicker_KnownColoursReversed_SelectAndDrawnSwatch()
         {
-            using (Form form = new Form())
+            PaintedBox box = new PaintedBox();
+            ColorPicker picker = new ColorPicker(box);
+            string[] known = Enum.GetNames(typeof(KnownColor));
+            Assert.Equal(known.Reverse(), box.Items.Cast<string>());
+            Assert.Equal(0, box.SelectedIndex);
+            Assert.Equal(ComboBoxStyle.DropDownList, box.DropDownStyle);
+            Assert.True(picker.Selected(" Red "));
+            Assert.Equal("Red", box.Text);
+            Assert.Equal(Color.Red, picker._SelectedColor);
+            Assert.False(picker.Selected(null));
+            // 列表重绘其他项后, 所选颜色不变
+            using (Bitmap bitmap = new Bitmap(20, 10))
             {
-                ComboBox box = new ComboBox();
-                form.Controls.Add(box);
-                ColorPicker picker = new ColorPicker(box);
-                string[] known = Enum.GetNames(typeof(KnownColor));
-                Assert.Equal(known.Reverse(), box.Items.Cast<string>());
-                Assert.Equal(0, box.SelectedIndex);
-                Assert.Equal(ComboBoxStyle.DropDownList, box.DropDownStyle);
-                Assert.True(picker.Selected(" Red "));
-                Assert.Equal("Red", box.Text);
-                Assert.False(picker.Selected(null));
-                form.Show();
-                Assert.True(TestData.WaitFor(() => picker._SelectedColor == Color.Red, 3000));
+                box.Paint(0, bitmap);
+                Assert.Equal(Color.FromName(known.Last()).ToArgb(), bitmap.GetPixel(10, 5).ToArgb());
+            }
+            Assert.Equal(Color.Red, picker._SelectedColor);
+        }
+
+        private class PaintedBox : ComboBox
+        {
+            public void Paint(int index, Bitmap bitmap)
+            {
+                OnDrawItem(new DrawItemEventArgs(Graphics.FromImage(bitmap), Font, new Rectangle(0, 0, bitmap.Width, bitmap.Height), index, DrawItemState.None));
             }
         }
 
@@ -58,18 +69,20 @@ namespace M3U8Detection.Tests
             picker._SelectedColor = Color.FromArgb(128, 0xAD, 0xB8, 0xC9);
             Assert.Equal("#ADB8C9", picker._getHex);
             Assert.Equal(Color.FromArgb(128, 0xAD, 0xB8, 0xC9).ToArgb(), picker._ColorInt);
-            int changes = 0;
-            EventHandler handler = delegate { changes++; };
+            // 选择改变时通知, 且所选颜色已更新
+            Color seen = Color.Empty;
+            EventHandler handler = delegate { seen = picker._SelectedColor; };
             picker.SelectColorChanged += handler;
-            box.DropDownStyle = ComboBoxStyle.DropDown;
+            box.SelectedIndex = 1;
             picker.SelectColorChanged -= handler;
-            box.DropDownStyle = ComboBoxStyle.DropDownList;
-            Assert.Equal(1, changes);
+            box.SelectedIndex = 0;
+            Assert.Equal(Color.Navy, seen);
+            Assert.Equal(Color.Green, picker._SelectedColor);
             Assert.Throws<ArgumentOutOfRangeException>(() => new ColorPicker(new ComboBox(), new List<string>()));
         }
 
         [Fact]
-        public void ShutDownSys_RestartAndLogoutReachExitWindowsEx()
+        public void ShutDownSys_ShutRestartAndLogoutReachExitWindowsEx()
         {
             string log = Path.Combine(dir, "win32.log");
             Environment.SetEnvironmentVariable("WIN32_STANDIN_LOG", log);
@@ -81,6 +94,12 @@ namespace M3U8Detection.Tests
                 "ExitWindowsEx: restart (flags 0x2, reason 0xffff)",
                 "ExitWindowsEx: log off (flags 0x0, reason 0xffff)",
             }, File.ReadAllLines(log));
+            // 关机未生效时每 21 秒再请求一次, 由同一个线程: 44 秒内共三次
+            string shut = Path.Combine(dir, "shut.log");
+            Environment.SetEnvironmentVariable("WIN32_STANDIN_LOG", shut);
+            ShutDownSys.Shut();
+            Thread.Sleep(44000);
+            Assert.Equal(3, File.ReadAllLines(shut).Count(line => line == "ExitWindowsEx: shut down (flags 0x1, reason 0xffff)"));
         }
 
         [Fact]

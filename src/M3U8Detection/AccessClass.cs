@@ -92,14 +92,18 @@ namespace M3U8Detection
                 reader =  Tab.ExecuteReader();
                 // The first column of the first row must be a 32-bit integer; for example, "SELECT
                 // COUNT(*) FROM t" gives 5 for five rows. An empty result or another type makes
-                // `GetInt32` throw, which gives -1.
+                // `GetInt32` throw, which gives -1. The reader is closed on both paths.
                 reader.Read();//向后滚动一行
                 count = reader.GetInt32(0);
-                reader.Close();
             }
             catch
             {
                 count = -1;
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
             }
           return  count;
         }

@@ -49,6 +49,9 @@ namespace M3U8Detection.Tests
             Assert.Equal(-1, access.getCount("SELECT COUNT(*) FROM 源 GROUP BY 名称 HAVING 0"));
             Assert.Null(access.ReadFullTable("无此表"));
             access.ExecuteQuery("无效的语句");
+            // 读取失败的 getCount 也关闭读取器, 连接不被占住
+            access.ExecuteQuery("DROP TABLE 源");
+            Assert.Null(access.ReadFullTable("源"));
             access.CloseConnection();
         }
 

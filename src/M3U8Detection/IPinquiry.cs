@@ -71,7 +71,7 @@ namespace M3U8Detection
                 {
                     IpTxt = RegexGetTxt("://(.+?)(:|/)", IpTxt);
 
-                    if (!ipText.Equals("未知"))
+                    if (!IpTxt.Equals("错误"))
                     {
                         //通过DNS获得IP地址
                         IPHostEntry OutIp = Dns.GetHostEntry(IpTxt);

@@ -177,7 +177,7 @@ namespace VlcPlayer
         /// </summary>
         /// <param name="deviceid"></param>
         /// <param name="volume">2的字节表示音量，低排序作为左通道和高位的权限频道。</param>
-        [DllImport("winmm", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("winmm", CallingConvention = CallingConvention.StdCall)]
         public static extern void waveOutSetVolume(int deviceid, int volume);
     }
 }

@@ -209,9 +209,9 @@ namespace VlcPlayer
 
         private void Vlc_MediaPlayerPlaying()
         {
-            // Playing is accepted only from -1. For example, after Pause sets Paused, a later
-            // Playing event leaves `State` at Paused.
-            if (State == -1)
+            // Playing is accepted from -1, after a new URL is opened, and from Paused, when play
+            // resumes a paused media.
+            if (State == -1 || State == VlcConstClose.MediaPlayerPaused)
             {
                 State = VlcConstClose.MediaPlayerPlaying;
             }

@@ -142,7 +142,7 @@ namespace VlcPlayer
 
         [DllImport("libvlc", CallingConvention = CallingConvention.Cdecl)]
         [SuppressUnmanagedCodeSecurity]
-        public static extern void libvlc_audio_set_mute(IntPtr libvlc_media_player, bool volume);
+        public static extern void libvlc_audio_set_mute(IntPtr libvlc_media_player, bool mute);
 
         [DllImport("libvlc", CallingConvention = CallingConvention.Cdecl)]
         internal static extern bool libvlc_media_player_is_playing(IntPtr libvlc_media_player);

@@ -24,7 +24,7 @@ namespace VlcPlayer
         /// were created without an exception; false when the constructor threw.
         /// </summary>
         private bool isAxVlcNew;
-        public bool _IsVlcNewNew
+        public bool _IsAxVlcNew
         {
             get { return isAxVlcNew; }
         }
@@ -45,7 +45,7 @@ namespace VlcPlayer
         /// Instance, player and event manager are created once in the constructor; the media handle
         /// is replaced on each `openUrl`.
         /// </summary>
-        private IntPtr lbvlc_instance = IntPtr.Zero; //VLC 实例
+        private IntPtr libvlc_instance = IntPtr.Zero; //VLC 实例
         private IntPtr libvlc_media_player = IntPtr.Zero; //vlc 媒体播放器句柄
         private IntPtr libvlc_media = IntPtr.Zero; //vlc 媒体播放媒体媒体句柄
         private IntPtr event_manager = IntPtr.Zero; //事件句柄
@@ -72,7 +72,7 @@ namespace VlcPlayer
         /// <param name="pluginPath">插件位置</param>
         public VlcPlayerBas(string pluginPath)
         {
-            string vlcMem = "--plugin-path=" + pluginPath;
+            string pluginPathOption = "--plugin-path=" + pluginPath;
             // Six strings, so `libvlc_new` is told to read six pointers from the eleven-slot
             // block.
             string[] MyVlcOptions = new string[] 
@@ -81,7 +81,7 @@ namespace VlcPlayer
             "dummy",                //Interface抑制输出到屏幕完全与静音模式相反	
             "--ignore-config",      //不使用VLC的配置文件——确保你浏览任何文件	
             "--no-video-title",     //全屏时不显示电影的名字	
-            vlcMem,                 //插件配置路径
+            pluginPathOption,       //插件配置路径
             "--sap-timeout=30000",
             }; //虚拟桌面播放参数
 
@@ -96,28 +96,28 @@ namespace VlcPlayer
                 PointerToArrayOfPointer.pointers[i] = Marshal.StringToHGlobalAnsi(MyVlcOptions[i]);
             }
 
-            IntPtr DatePtr = IntPtr.Zero;
+            IntPtr DataPtr = IntPtr.Zero;
             try
             {
                 // The size is 11 pointers, for example 44 bytes in a 32-bit process and 88 in a
                 // 64-bit one.
                 int byteSize = Marshal.SizeOf(typeof(PointerToArrayOfPointerHelper));
-                DatePtr = Marshal.AllocHGlobal(byteSize);
-                // `false` because `DatePtr` is freshly allocated and holds no earlier structure to
+                DataPtr = Marshal.AllocHGlobal(byteSize);
+                // `false` because `DataPtr` is freshly allocated and holds no earlier structure to
                 // free.
-                Marshal.StructureToPtr(PointerToArrayOfPointer, DatePtr, false);
+                Marshal.StructureToPtr(PointerToArrayOfPointer, DataPtr, false);
 
-                lbvlc_instance = VlcDllClass.libvlc_new(MyVlcOptions.Length, DatePtr);//1创建VLC播放器
+                libvlc_instance = VlcDllClass.libvlc_new(MyVlcOptions.Length, DataPtr);//1创建VLC播放器
 
                 // The order matters: the player needs the instance, and the event manager comes
                 // from the player, so events can only be attached after both exist.
-                libvlc_media_player = VlcDllClass.libvlc_media_player_new(lbvlc_instance);
+                libvlc_media_player = VlcDllClass.libvlc_media_player_new(libvlc_instance);
                 event_manager = VlcDllClass.libvlc_media_player_event_manager(libvlc_media_player);
 
                 // Each delegate is kept in a field so the garbage collector cannot reclaim it
                 // while the engine still holds the function pointer made from it.
-                VLCP = new Event(Vlc_MediaPlayerPlaying);
-                bindingPlayEvent(VLCP, VlcConstClose.MediaPlayerPlaying);
+                Playing = new Event(Vlc_MediaPlayerPlaying);
+                bindingPlayEvent(Playing, VlcConstClose.MediaPlayerPlaying);
 
                 Stopped = new Event(Vlc_MediaPlayerStopped);
                 bindingPlayEvent(Stopped, VlcConstClose.MediaPlayerStopped);
@@ -151,9 +151,9 @@ namespace VlcPlayer
                     }
                 }
 
-                if (DatePtr != IntPtr.Zero)
+                if (DataPtr != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(DatePtr);
+                    Marshal.FreeHGlobal(DataPtr);
                 }
             }
         }
@@ -174,7 +174,7 @@ namespace VlcPlayer
             set { State = value; }
         }
         private Event Stopped;
-        private Event VLCP;
+        private Event Playing;
         private Event Error;
         private Event TimeChanged;
         private Event Paused;
@@ -209,9 +209,9 @@ namespace VlcPlayer
 
         private void Vlc_MediaPlayerPlaying()
         {
-            // Playing is accepted from -1, after a new URL is opened, and from Paused, when play
-            // resumes a paused media.
-            if (State == -1 || State == VlcConstClose.MediaPlayerPaused)
+            // Playing is accepted from Mediaopen (-1), after a new URL is opened, and from Paused,
+            // when play resumes a paused media.
+            if (State == VlcConstClose.Mediaopen || State == VlcConstClose.MediaPlayerPaused)
             {
                 State = VlcConstClose.MediaPlayerPlaying;
             }
@@ -238,9 +238,8 @@ namespace VlcPlayer
             {
                 // Attaches the delegate's native function pointer with no user data and returns
                 // whatever the engine call returns; the constructor ignores that value.
-                IntPtr intEvent_M = VlcDllClass.libvlc_event_attach(this.event_manager, (IntPtr)EventIdentification,
+                return VlcDllClass.libvlc_event_attach(this.event_manager, (IntPtr)EventIdentification,
                     Marshal.GetFunctionPointerForDelegate(PlayEvent), IntPtr.Zero);
-                return intEvent_M;
             }
             catch (Exception)
             {
@@ -265,7 +264,7 @@ namespace VlcPlayer
                     VlcDllClass.libvlc_media_player_stop(libvlc_media_player);
                 }
 
-                VlcDllClass.libvlc_release(lbvlc_instance);
+                VlcDllClass.libvlc_release(libvlc_instance);
                 VlcDllClass.libvlc_media_player_release(libvlc_media_player);
 
                 // Both paths zero the player handle, so `Pause` and `TakeSnapShot`, which check
@@ -292,14 +291,14 @@ namespace VlcPlayer
             IntPtr content = IntPtr.Zero;
             try
             {
-                // Setting -1 arms the Playing handler for the new media.
-                State = -1;
+                // Setting Mediaopen (-1) arms the Playing handler for the new media.
+                State = VlcConstClose.Mediaopen;
                 byte[] urlBytes = System.Text.Encoding.UTF8.GetBytes(UrlText);
                 content = Marshal.AllocHGlobal(urlBytes.Length + 1);
                 Marshal.Copy(urlBytes, 0, content, urlBytes.Length);
                 Marshal.WriteByte(content, urlBytes.Length, 0);
 
-                libvlc_media = VlcDllClass.libvlc_media_new_location(lbvlc_instance, content); //2根据播放内容生成实例
+                libvlc_media = VlcDllClass.libvlc_media_new_location(libvlc_instance, content); //2根据播放内容生成实例
                 VlcDllClass.libvlc_media_player_set_media(libvlc_media_player, libvlc_media); //2设置你之前绑定好的播放内容
                 // The player now holds the media, so this local reference is dropped straight
                 // away.
@@ -359,18 +358,12 @@ namespace VlcPlayer
         /// </summary>
         public void Stop()
         {
-            ThreadStart start = null;
             try
             {
-                if (start == null)
-                {
-                    // Only the native stop call runs on the new thread, so the caller is not held
-                    // up while the engine stops.
-                    start = delegate { VlcDllClass.libvlc_media_player_stop(libvlc_media_player); };
-                }
-                // A background thread does not keep the process alive once the main threads have
-                // ended.
-                new Thread(start) { IsBackground = true }.Start(); //8
+                // Only the native stop call runs on the new thread, so the caller is not held up
+                // while the engine stops. A background thread does not keep the process alive once
+                // the main threads have ended.
+                new Thread(() => VlcDllClass.libvlc_media_player_stop(libvlc_media_player)) { IsBackground = true }.Start(); //8
             }
             catch (Exception ex)
             {

@@ -52,7 +52,7 @@ namespace M3U8Detection.Tests
         public void Player_PlayPauseVolumeMuteClose()
         {
             VlcPlayerBas player = new VlcPlayerBas(Application.StartupPath + "\\plugins");
-            Assert.True(player._IsVlcNewNew);
+            Assert.True(player._IsAxVlcNew);
             Assert.True(player.openUrl(TestData.MakeWav(Path.Combine(dir, "tone.wav"), 5)));
             Assert.Equal(-1, player._State);
             player.play();

@@ -52,7 +52,7 @@ namespace M3U8Detection
             try
             {
                 string Ip = string.Empty;
-                if (IsIegalIp(ref IpTxt)) //直接IP   
+                if (IsLegalIp(ref IpTxt)) //直接IP   
                 {
                     Ip = IpTxt;
 
@@ -132,7 +132,7 @@ namespace M3U8Detection
 
 
 
-       private bool IsIegalIp(ref string IpTxt)
+       private bool IsLegalIp(ref string IpTxt)
        {
            try
            {

@@ -267,7 +267,7 @@ namespace Initialization
         }
         #endregion
 
-        #region (Windows.Api.dll)WRITE/READ 操作
+        #region (kernel32.dll)WRITE/READ 操作
         /// <summary>有重复项时返回最先检测到的项的值
         /// =============
         /// lpApplicationName   类分散
@@ -340,7 +340,7 @@ namespace Initialization
         /// =======
         /// 文本格式无"[]"
         /// </summary>
-        public bool DecryptlpApplication(string lpApplicationName)
+        public bool DeletelpApplication(string lpApplicationName)
         {
             try
             {
@@ -385,7 +385,7 @@ namespace Initialization
         /// ==============
         /// 文本格式无"="
         /// </summary>
-        public bool DecryptIniItem(string lpApplicationName, string lpKeyName)
+        public bool DeleteIniItem(string lpApplicationName, string lpKeyName)
         {
             try
             {
@@ -600,7 +600,7 @@ namespace Initialization
 
         #endregion
 
-        #region (Windows.Api.dll)友元WRITE/READ 操作
+        #region (kernel32.dll)友元WRITE/READ 操作
 
         public static string GetKeyText(string iniPath, string lpApplicationName, string lpKeyName, string initial)
         {

@@ -73,16 +73,16 @@ namespace M3U8Detection.Tests
         {
             // 值里的 '[' 不是节的开头
             IniFile ini = Write("[甲]\r\nu=[a\r\nx=1\r\ny=2\r\n[乙]\r\nz=3\r\nw=4\r\n");
-            Assert.True(ini.DecryptIniItem("甲", "x"));
+            Assert.True(ini.DeleteIniItem("甲", "x"));
             Assert.Equal(new[] { "u", "y" }, ini.GetKeyNameList("甲"));
-            Assert.True(ini.DecryptIniItem("乙", "z"));
+            Assert.True(ini.DeleteIniItem("乙", "z"));
             Assert.Equal(new[] { "w" }, ini.GetKeyNameList("乙"));
-            Assert.True(ini.DecryptlpApplication("甲"));
-            Assert.False(ini.DecryptlpApplication("甲"));
+            Assert.True(ini.DeletelpApplication("甲"));
+            Assert.False(ini.DeletelpApplication("甲"));
             Assert.Equal("[乙]\r\nw=4\r\n", File.ReadAllText(path, Encoding.GetEncoding("gb2312")));
             File.Delete(path);
-            Assert.False(ini.DecryptlpApplication("乙"));
-            Assert.False(ini.DecryptIniItem("乙", "z"));
+            Assert.False(ini.DeletelpApplication("乙"));
+            Assert.False(ini.DeleteIniItem("乙", "z"));
         }
 
         [Fact]

@@ -100,10 +100,10 @@ namespace M3U8Detection
                 }
                 Form1.MainForm.Height = ini.GetKeyInt("exe", "Height", Form1.MainForm.Height);
                 Form1.MainForm.Width = ini.GetKeyInt("exe", "Width", Form1.MainForm.Width);
-                string[] String = ini.GetKeyText("exe", "Columns", @"138,270,108,98").Split(',');
-                for (int index = 0; index < String.Length; index++) {
+                string[] columns = ini.GetKeyText("exe", "Columns", @"138,270,108,98").Split(',');
+                for (int index = 0; index < columns.Length; index++) {
                     int size = 0;
-                    if (int.TryParse(String[index],out size)){
+                    if (int.TryParse(columns[index],out size)){
                         List.Columns[index].Width = size;
                     }
                 }
@@ -130,7 +130,7 @@ namespace M3U8Detection
          ///删除文件夹及其内容
          ///</summary>
          ///<param name="srcPath"></param>
-        public static void DelectDir(string srcPath)
+        public static void DeleteDir(string srcPath)
          {
              try
              {
@@ -162,9 +162,7 @@ namespace M3U8Detection
          /// <returns>带单引号字符串</returns>
         public static string OfSqlText(string SQLTEXT)
         {
-            string a = SQLTEXT.Replace("'", "''");
-            
-            return "'"+a+"'";
+            return "'"+SQLTEXT.Replace("'", "''")+"'";
         }
 
         /// <summary>

@@ -125,10 +125,10 @@ namespace M3U8Detection.Tests
             Directory.CreateDirectory(Path.Combine(dir, "sub", "deeper"));
             File.WriteAllText(Path.Combine(dir, "a.txt"), "a");
             File.WriteAllText(Path.Combine(dir, "sub", "b.txt"), "b");
-            Sharing.DelectDir(dir);
+            Sharing.DeleteDir(dir);
             Assert.True(Directory.Exists(dir));
             Assert.Empty(Directory.GetFileSystemEntries(dir));
-            Assert.Throws<DirectoryNotFoundException>(() => Sharing.DelectDir(Path.Combine(dir, "none")));
+            Assert.Throws<DirectoryNotFoundException>(() => Sharing.DeleteDir(Path.Combine(dir, "none")));
         }
     }
 }

@@ -13,9 +13,9 @@ namespace M3U8Detection
     public class AccessClass
     {
         //定义连接
-        private OleDbConnection Data;
+        private OleDbConnection connection;
         //定义操作
-        private OleDbCommand Tab;
+        private OleDbCommand command;
         private bool isAccessUsable;
         public bool _IsAccessUsable
         {
@@ -27,10 +27,10 @@ namespace M3U8Detection
         {
             try
             {
-                Data = new OleDbConnection(connectionString);
+                connection = new OleDbConnection(connectionString);
 
                 // The connection is opened here and stays open until `CloseConnection`.
-                Data.Open();
+                connection.Open();
 
                 isAccessUsable = true;
             }
@@ -49,8 +49,8 @@ namespace M3U8Detection
             {             
                 // The statement runs and its reader is closed at once, so this suits statements
                 // whose rows are not needed; any exception is swallowed.
-                Tab =new OleDbCommand(queryString,Data);                
-                reader = Tab.ExecuteReader();
+                command =new OleDbCommand(queryString,connection);                
+                reader = command.ExecuteReader();
             }
             catch (Exception)
             {
@@ -64,9 +64,9 @@ namespace M3U8Detection
         //关闭连接
         public void CloseConnection()
         {
-            if (Data != null)
+            if (connection != null)
             {
-                Data.Close();
+                connection.Close();
             }
         }
 
@@ -88,8 +88,8 @@ namespace M3U8Detection
             int count;
             try
             {
-                Tab =new OleDbCommand(queryString, Data);
-                reader =  Tab.ExecuteReader();
+                command =new OleDbCommand(queryString, connection);
+                reader =  command.ExecuteReader();
                 // The first column of the first row must be a 32-bit integer; for example, "SELECT
                 // COUNT(*) FROM t" gives 5 for five rows. An empty result or another type makes
                 // `GetInt32` throw, which gives -1. The reader is closed on both paths.
@@ -121,10 +121,10 @@ namespace M3U8Detection
             OleDbDataReader reader=null;
             try
             {             
-                 Tab =new OleDbCommand(query,Data);
+                 command =new OleDbCommand(query,connection);
                  // The reader is returned open and holds the shared connection until the caller
                  // closes it.
-                 reader = Tab.ExecuteReader();                
+                 reader = command.ExecuteReader();                
                  return reader;
             }
             catch

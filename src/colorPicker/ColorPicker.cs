@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace colorPicker
@@ -19,7 +18,6 @@ namespace colorPicker
     {
         private Color SelectedColor;
         private ComboBox colorPickerBox;
-        private EventHandler l;
 
         public Color _SelectedColor
         {
@@ -43,21 +41,7 @@ namespace colorPicker
             }
         }
 
-        public event EventHandler SelectColorChanged
-        {
-            // Synchronized locks this instance, so concurrent add and remove calls cannot lose a
-            // handler.
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            {
-                this.l = (EventHandler)Delegate.Combine(this.l, value);
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            {
-                this.l = (EventHandler)Delegate.Remove(this.l, value);
-            }
-        }
+        public event EventHandler SelectColorChanged;
 
         #region
         public ColorPicker(ComboBox comBox)
@@ -138,7 +122,7 @@ namespace colorPicker
         {
             // SelectedColor follows the chosen item, not the items that are painted.
             SelectedColor = Color.FromName(colorPickerBox.Text);
-            if (l != null) l(this, e);
+            if (SelectColorChanged != null) SelectColorChanged(this, e);
         }
 
         #endregion
